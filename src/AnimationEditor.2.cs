@@ -29,6 +29,7 @@ namespace AnimationEditor
 		OpenGLBase myGLView = new OpenGLBase();
 		public XAnimation animation = null;
 		public CmsData cms_data = new CmsData();
+		public XStripMenuData smData = new XStripMenuData();
 		public string workDir = "xml";
 		private System.ComponentModel.IContainer components = null;
 
@@ -45,6 +46,7 @@ namespace AnimationEditor
 			this.myGLView.Visible = true;
 
 			myGLView.top_form = this;
+			myGLView.topForm = this;
 			this.panel1.Controls.Add(this.myGLView);
 
 			this.ResumeLayout(false);

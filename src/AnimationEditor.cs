@@ -221,12 +221,12 @@ namespace AnimationEditor
             {
                 // The y value is flipped with screen_height for the menu, because bone y counts up
                 // from the bottom while form coordinates count down from the top.
-                topView.topForm.showToolStripMenu(topView, e.X + (int)x, XGData.screen_height - (e.Y + (int)y));
+                topView.topForm.show_cms_view(topView, e.X + (int)x, XGData.screen_height - (e.Y + (int)y));
                 topView.topForm.smData.bone = this;
             }
             else
             {
-                switch (topView.topForm.getOptation())
+                switch (topView.topForm.getCruOperation())
                 {
                     case optation.roatation:
                         opRoate = true;
@@ -241,7 +241,7 @@ namespace AnimationEditor
         }
         protected virtual void MXBone_MouseUp(object sender, MouseEventArgs e)
         {
-            switch (topView.topForm.getOptation())
+            switch (topView.topForm.getCruOperation())
             {
                 case optation.roatation:
                     opRoate = false;
@@ -256,7 +256,7 @@ namespace AnimationEditor
         }
         protected virtual void MXBone_MouseMove(object sender, MouseEventArgs e)
         {
-            switch (topView.topForm.getOptation())
+            switch (topView.topForm.getCruOperation())
             {
                 case optation.roatation:
                     opt_roatation(e);
@@ -799,9 +799,8 @@ namespace AnimationEditor
             {
                 string fileName= dlg.FileName;
                 project= XmlHelp.XmlDeserialize<AnimationEditorProject>(fileName);
-                // workDir becomes the folder that contains the chosen file.
-                int a = fileName.LastIndexOf('\\');
-                MDI.workDir = fileName.Substring(0,a);
+                // workDir becomes the folder that holds the project folder, as for 新建 and 保存.
+                MDI.workDir = Path.GetDirectoryName(Path.GetDirectoryName(fileName));
                 XAnimationMrg.getInstance().readAnimationFromXml(project);
                 MDI.projectName = project.name;
 

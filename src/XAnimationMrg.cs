@@ -34,8 +34,7 @@ namespace AnimationEditor
 
         public void writeXmlAll()
         {
-            // Files go to workDir/projectName/xml, but readAnimationFromXml looks in workDir/xml;
-            // the two match only if workDir already points into the project.
+            // Files go to workDir/projectName/xml, where readAnimationFromXml reads them.
             string path = Path.Combine(MDI.workDir, MDI.projectName + "\\xml");
             bool exists = System.IO.Directory.Exists(path);
             if (!exists)
@@ -76,7 +75,7 @@ namespace AnimationEditor
 			{
                 XmlDocument xml = new XmlDocument();
                 xml.XmlResolver = null;
-                string xmlpath = Path.Combine(MDI.workDir,"xml");
+                string xmlpath = Path.Combine(MDI.workDir, pro.name, "xml");
                 string filedir = (pro.project[i] as string) + ".xml";
                 string file = Path.Combine(xmlpath, filedir);
                 xml.Load(file);

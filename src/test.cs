@@ -208,11 +208,10 @@ namespace AnimationEditor
 
 		void opt_roatation(MouseEventArgs e)
 		{
-			float x = e.X - jonitX;
-			// Mouse position is taken relative to the joint offset only, not to dest, so the angle
-			// is measured from a point near the view origin rather than from the module's
-			// on-screen pivot.
-			float y = e.Y - jonitY;
+			// The angle is measured from the module's on-screen pivot, dest plus joint, which is
+			// where transform() turns it and draw() shows the guide cross.
+			float x = e.X - dest.x - jonitX;
+			float y = e.Y - dest.y - jonitY;
 			if (x > 0)
 			{
 				// Right half-plane: atan(y/x) gives -90..90 degrees. For example x=10, y=10 gives

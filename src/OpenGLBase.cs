@@ -3,7 +3,7 @@ using CsGL.OpenGL;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using LuaInterface;
+using NLua;
 
 namespace AnimationEditor
 {
@@ -29,7 +29,7 @@ namespace AnimationEditor
     /// </summary>
     public class OpenGLBase : OpenGLControl
     {
-        public Form1 topForm;
+        public AnimationEditor topForm;
         public System.Windows.Forms.Form top_form;
 
         private System.Windows.Forms.Timer Timer_GLupdate = new System.Windows.Forms.Timer();
@@ -101,6 +101,13 @@ namespace AnimationEditor
         {
             OpenGL.glClearColor(1, 1, 1, 1);
             XTextureMrg.getInstance().setOpenglContext(this);
+            luaVm = new Lua();
+            registerFunction();
+            luaVm.DoFile(AppDomain.CurrentDomain.BaseDirectory + "main.lua");
+            fun_init = luaVm.GetFunction("init");
+            fun_draw = luaVm.GetFunction("draw");
+            fun_keyDown = luaVm.GetFunction("keyDown");
+            fun_init.Call();
             Timer_GLupdate.Start();
         }
         
@@ -248,7 +255,7 @@ namespace AnimationEditor
            OpenGL.glEnable((uint)OpenGLDefs.GL_BLEND);
 
 
-           GL.glTexImage2D((uint)OpenGLDefs.GL_TEXTURE_2D, 0, (int)OpenGLDefs.GL_RGBA, bmp.Width, bmp.Height, 0, (uint)OpenGLDefs.GL_RGBA, (uint)OpenGLDefs.GL_UNSIGNED_BYTE, bmpData.Scan0 );
+           GL.glTexImage2D((uint)OpenGLDefs.GL_TEXTURE_2D, 0, (int)OpenGLDefs.GL_RGBA, bmp.Width, bmp.Height, 0, (uint)OpenGLDefs.GL_BGRA, (uint)OpenGLDefs.GL_UNSIGNED_BYTE, bmpData.Scan0 );
            uint tmp2 = OpenGL.glGetError();
            // The unlock has to wait until glTexImage2D has copied from Scan0.
            bmp.UnlockBits(bmpData);

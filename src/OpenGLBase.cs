@@ -103,7 +103,7 @@ namespace AnimationEditor
             XTextureMrg.getInstance().setOpenglContext(this);
             luaVm = new Lua();
             registerFunction();
-            luaVm.DoFile(AppDomain.CurrentDomain.BaseDirectory + "main.lua");
+            luaVm.DoFile(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "main.lua"));
             fun_init = luaVm.GetFunction("init");
             fun_draw = luaVm.GetFunction("draw");
             fun_keyDown = luaVm.GetFunction("keyDown");

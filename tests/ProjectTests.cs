@@ -1,0 +1,77 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace AnimationEditor.Tests
+{
+    public class ProjectTests
+    {
+        static MDI NewProject(WorkFolder folder)
+        {
+            XAnimationMrg.getInstance().animations.Clear();
+            MDI mdi = new MDI();
+            mdi.Show();
+            Ui.Click(mdi, "新建ToolStripMenuItem_Click", Ui.Name("proj"), Ui.Folder(folder.Path));
+            return mdi;
+        }
+
+        static void Open(MDI mdi, string file)
+        {
+            Ui.Click(mdi, "打开ToolStripMenuItem_Click", Ui.File(file));
+            TreeView tree = Ui.All<TreeView>(mdi).Single();
+            tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "anim");
+        }
+
+        [Fact]
+        public void NewProjectAsksANameThenAFolderMakesItAndShowsItsRoot()
+        {
+            using (WorkFolder folder = new WorkFolder())
+            using (MDI mdi = NewProject(folder))
+            {
+                Assert.True(Directory.Exists(Path.Combine(folder.Path, "proj")));
+                Assert.Equal("proj", Ui.All<TreeView>(mdi).Single().Nodes.Cast<TreeNode>().Single().Text);
+            }
+        }
+
+        [Fact]
+        public void SaveOpenChangeSaveOpenKeepsToOneProjectFolder()
+        {
+            using (WorkFolder folder = new WorkFolder())
+            using (MDI mdi = NewProject(folder))
+            {
+                Ui.Click(mdi, "newToolStripMenuItem_Click", Ui.Name("anim"));
+                AnimationEditor editor = (AnimationEditor)mdi.MdiChildren.Single();
+                OpenGLBase view = Ui.All<OpenGLBase>(editor).Single();
+                Ui.Paint(view);
+                XAction action = new XAction();
+                action.name = "run";
+                editor.animation.add("run", action);
+                XFrame frame = new XFrame();
+                frame.name = "f1";
+                action.add("f1", frame);
+                XModule module = new XModule();
+                module.init("Image/rb.png", 0, 0, 8, 0, 8, 8);
+                frame.add(module);
+                Ui.Click(mdi, "保存ToolStripMenuItem_Click");
+
+                string project = Path.Combine(folder.Path, "proj", "project.xml");
+                Open(mdi, project);
+                Bitmap shot = Ui.Paint(view);
+                Assert.Equal(Color.Blue.ToArgb(), shot.GetPixel(3, view.Height - 4).ToArgb());
+
+                XModule opened = (XModule)editor.animation.actions["run"].frames["f1"].moudles[0];
+                opened.dest.x = 100;
+                Ui.Click(mdi, "保存ToolStripMenuItem_Click");
+                Open(mdi, project);
+                opened = (XModule)editor.animation.actions["run"].frames["f1"].moudles[0];
+                Assert.Equal(100, opened.dest.x);
+                Assert.Equal(8, opened.src.x);
+                Assert.Equal(new[] { "project.xml", Path.Combine("xml", "anim.xml") },
+                    Directory.GetFiles(Path.Combine(folder.Path, "proj"), "*", SearchOption.AllDirectories)
+                        .Select(f => f.Substring(Path.Combine(folder.Path, "proj").Length + 1)).OrderBy(f => f));
+            }
+        }
+    }
+}

@@ -36,6 +36,41 @@ namespace AnimationEditor.Tests
         }
 
         [Fact]
+        public void Button1WritesTheAnimationIntoXml()
+        {
+            using (new WorkFolder())
+            using (AnimationEditor editor = new AnimationEditor())
+            {
+                editor.animation = new XAnimation("jump");
+                editor.animation.add("up", new XAction());
+                Ui.Click(editor, "button1_Click");
+                Assert.Contains("<Action", File.ReadAllText(Path.Combine("xml", "jump.xml")));
+            }
+        }
+
+        [Fact]
+        public void NamesStayUniqueWithinTheirList()
+        {
+            AnimationEditorProject project = new AnimationEditorProject("proj");
+            Assert.True(project.addPorject("anim"));
+            Assert.False(project.addPorject(new string("anim".ToCharArray())));
+            Assert.Single(project.project);
+
+            XAnimation animation = new XAnimation("anim");
+            XAction first = new XAction();
+            Assert.True(animation.add("run", first));
+            Assert.False(animation.add("run", new XAction()));
+            Assert.Same(first, animation.actions["run"]);
+            Assert.False(animation.remove("walk"));
+
+            XFrame frame = new XFrame();
+            Assert.True(first.add("f1", frame));
+            Assert.False(first.add("f1", new XFrame()));
+            Assert.True(first.remove("f1"));
+            Assert.False(first.remove("f1"));
+        }
+
+        [Fact]
         public void SaveOpenChangeSaveOpenKeepsToOneProjectFolder()
         {
             using (WorkFolder folder = new WorkFolder())

@@ -51,17 +51,16 @@ namespace CsGL.OpenGL
             Size size = new Size(Math.Max(1, ClientSize.Width), Math.Max(1, ClientSize.Height));
             if (context == IntPtr.Zero)
                 context = OSMesaCreateContextExt(OSMESA_BGRA, 0, 0, 0, IntPtr.Zero);
+            IntPtr old = IntPtr.Zero;
             if (size != bufferSize)
             {
-                // The old buffer is freed only once the context draws into the new one.
-                IntPtr old = buffer;
+                old = buffer;
                 buffer = Marshal.AllocHGlobal(size.Width * size.Height * 4);
                 bufferSize = size;
-                OSMesaMakeCurrent(context, buffer, OpenGLDefs.GL_UNSIGNED_BYTE, size.Width, size.Height);
-                Marshal.FreeHGlobal(old);
             }
-            else
-                OSMesaMakeCurrent(context, buffer, OpenGLDefs.GL_UNSIGNED_BYTE, size.Width, size.Height);
+            OSMesaMakeCurrent(context, buffer, OpenGLDefs.GL_UNSIGNED_BYTE, size.Width, size.Height);
+            // The old buffer is freed only once the context draws into the new one.
+            Marshal.FreeHGlobal(old);
             OSMesaPixelStore(OSMESA_Y_UP, 0);
             if (!initialized)
             {

@@ -161,6 +161,7 @@ namespace AnimationEditor
 
             if (displayer!= null )
                 displayer.draw();
+            draw();
             // Drawn after the displayer, so the cross sits on top of the content at the logical
             // screen centre.
             OpenglHelp.drawCross(XGData.screen_widht/2, XGData.screen_height/2, XGData.screen_height);

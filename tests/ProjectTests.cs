@@ -71,6 +71,26 @@ namespace AnimationEditor.Tests
         }
 
         [Fact]
+        public void AddedActionsAndFrameAreListedSelectedAndTheFrameIsShown()
+        {
+            using (AnimationEditor editor = new AnimationEditor())
+            {
+                editor.animation = new XAnimation("anim");
+                Ui.Click(editor, "添加ActionToolStripMenuItem_Click", Ui.Name("stand"));
+                Ui.Click(editor, "添加ActionToolStripMenuItem_Click", Ui.Name("run"));
+                ListBox actions = Ui.All<ListBox>(editor).Single(l => l.Name == "lb_action");
+                Assert.Equal(new[] { "stand", "run" }, actions.Items.Cast<string>());
+                Assert.Equal("run", actions.SelectedItem);
+
+                Ui.Click(editor, "添加frameToolStripMenuItem_Click", Ui.Name("f1"));
+                ListBox frames = Ui.All<ListBox>(editor).Single(l => l.Name == "lb_frame");
+                Assert.Equal(new[] { "f1" }, frames.Items.Cast<string>());
+                Assert.Equal("f1", frames.SelectedItem);
+                Assert.Same(editor.animation.actions["run"].frames["f1"], Ui.All<OpenGLBase>(editor).Single().displayer);
+            }
+        }
+
+        [Fact]
         public void SaveOpenChangeSaveOpenKeepsToOneProjectFolder()
         {
             using (WorkFolder folder = new WorkFolder())

@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using NLua;
 using Xunit;
@@ -40,8 +40,7 @@ namespace AnimationEditor.Tests
             {
                 OpenGLBase view = Ui.All<OpenGLBase>(editor).Single();
                 Ui.Paint(view);
-                FieldInfo luaVm = typeof(OpenGLBase).GetField("luaVm", BindingFlags.Instance | BindingFlags.NonPublic);
-                Lua lua = (Lua)luaVm.GetValue(view);
+                Lua lua = (Lua)typeof(OpenGLBase).GetField("luaVm", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
                 lua.DoString("function draw() glDisable(3553) glColor3f(1, 0, 0) glBegin(7) " +
                     "glVertex3f(0.4, 0.8, 0) glVertex3f(0.9, 0.8, 0) glVertex3f(0.9, 0.9, 0) glVertex3f(0.4, 0.9, 0) glEnd() end");
                 typeof(OpenGLBase).GetField("fun_draw", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, lua.GetFunction("draw"));

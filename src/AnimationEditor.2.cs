@@ -118,6 +118,9 @@ namespace AnimationEditor
 		}
 		private void 添加ActionToolStripMenuItem_Click(object sender, EventArgs e)
 		{
+			// Actions are added to the loaded animation, so there must be one.
+			if (animation == null)
+				return;
 			StringInput si = new StringInput(); 
 			si.ShowDialog(this);
 			if (si.DialogResult == DialogResult.OK)
@@ -142,6 +145,9 @@ namespace AnimationEditor
 		private void 添加frameToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			string key = lb_action.SelectedItem as string;
+			// A frame is added to the selected action, so there must be one.
+			if (key == null)
+				return;
 
 			XAction act = animation.actions[key];
 
@@ -234,6 +240,9 @@ namespace AnimationEditor
 
 		private void button1_Click(object sender, EventArgs e)
 		{
+			// Only a loaded animation can be written.
+			if (animation == null)
+				return;
 			if (!Directory.Exists(workDir))
 			{
 				Directory.CreateDirectory(workDir);

@@ -41,6 +41,7 @@ namespace AnimationEditor.Tests
             using (new WorkFolder())
             using (AnimationEditor editor = new AnimationEditor())
             {
+                Ui.Click(editor, "button1_Click");
                 editor.animation = new XAnimation("jump");
                 editor.animation.add("up", new XAction());
                 Ui.Click(editor, "button1_Click");
@@ -75,7 +76,12 @@ namespace AnimationEditor.Tests
         {
             using (AnimationEditor editor = new AnimationEditor())
             {
+                // Nothing is added before an animation is loaded, nor a frame before an action is chosen.
+                Ui.Click(editor, "添加ActionToolStripMenuItem_Click", Ui.Name("stand"));
                 editor.animation = new XAnimation("anim");
+                Ui.Click(editor, "添加frameToolStripMenuItem_Click", Ui.Name("f1"));
+                Assert.Empty(editor.animation.actions);
+
                 Ui.Click(editor, "添加ActionToolStripMenuItem_Click", Ui.Name("stand"));
                 Ui.Click(editor, "添加ActionToolStripMenuItem_Click", Ui.Name("run"));
                 ListBox actions = Ui.All<ListBox>(editor).Single(l => l.Name == "lb_action");

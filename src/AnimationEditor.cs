@@ -646,6 +646,11 @@ namespace AnimationEditor
 
             // The tree node is added to the project root, so a project must have been created or
             // opened first.
+            if (project == null)
+            {
+                MessageBox.Show("There is no project");
+                return;
+            }
             StringInput si = new StringInput();
             si.ShowDialog(this);
             if(si.DialogResult==DialogResult.OK)
@@ -735,8 +740,7 @@ namespace AnimationEditor
             si.ShowDialog(this);
             if (si.DialogResult == DialogResult.OK)
             {
-                // If the folder dialog is cancelled, workDir keeps its previous value, but the
-                // project is still created below.
+                // If the folder dialog is cancelled, no project is created.
                 FolderDialog fd = new FolderDialog();
                 if (fd.DisplayDialog("Animation工程", this) == DialogResult.OK)
                 {
@@ -746,6 +750,10 @@ namespace AnimationEditor
                     {
                         Directory.CreateDirectory(projectDir);
                     }
+                }
+                else
+                {
+                    return;
                 }
 
                 string proName = si.strText;
@@ -761,6 +769,11 @@ namespace AnimationEditor
 
         private void 保存ToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            if (project == null)
+            {
+                MessageBox.Show("There is no project");
+                return;
+            }
             XAnimationMrg.getInstance().writeXmlAll();
             // The project file is written to workDir\name\project.xml, after every animation has
             // been written.

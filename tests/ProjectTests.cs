@@ -28,10 +28,21 @@ namespace AnimationEditor.Tests
         public void NewProjectAsksANameThenAFolderMakesItAndShowsItsRoot()
         {
             using (WorkFolder folder = new WorkFolder())
-            using (MDI mdi = NewProject(folder))
+            using (MDI mdi = new MDI())
             {
+                XAnimationMrg.getInstance().animations.Clear();
+                mdi.Show();
+                TreeView tree = Ui.All<TreeView>(mdi).Single();
+                // Before a project, saving and a new animation only say so; a cancelled folder makes none.
+                Ui.Click(mdi, "保存ToolStripMenuItem_Click");
+                Ui.Click(mdi, "newToolStripMenuItem_Click", Ui.Name("anim"));
+                Assert.Empty(XAnimationMrg.getInstance().animations);
+                Ui.Click(mdi, "新建ToolStripMenuItem_Click", Ui.Name("proj"));
+                Assert.Empty(tree.Nodes);
+
+                Ui.Click(mdi, "新建ToolStripMenuItem_Click", Ui.Name("proj"), Ui.Folder(folder.Path));
                 Assert.True(Directory.Exists(Path.Combine(folder.Path, "proj")));
-                Assert.Equal("proj", Ui.All<TreeView>(mdi).Single().Nodes.Cast<TreeNode>().Single().Text);
+                Assert.Equal("proj", tree.Nodes.Cast<TreeNode>().Single().Text);
             }
         }
 

@@ -843,7 +843,7 @@ namespace AnimationEditor
     {
         /// <summary>
         /// Attributes equal to their default are not written, so a reader must start from the same
-        /// default. readFloat keeps the existing value when the attribute is missing.
+        /// default. readInt and readFloat keep the existing value when the attribute is missing.
         /// </summary>
         public static void writeFloat(XmlTextWriter tw, string name, float value, float defaultValue = 0)
         {
@@ -883,9 +883,10 @@ namespace AnimationEditor
         }
         public static void readInt(XmlElement e, string name, ref int value)
         {
-            // XmlElement.GetAttribute returns an empty string for a missing attribute, so
-            // Int32.Parse throws there. Only readInt needs every written default to be present.
-            value = Int32.Parse(e.GetAttribute(name));
+            string s = e.GetAttribute(name);
+            // A missing or empty attribute leaves the caller's value unchanged, as in readFloat.
+            if (s != null && s != "")
+                value = Int32.Parse(s);
         }
         public static void readFloat(XmlElement e, string name, ref float value)
         {

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 
 namespace AnimationEditor.Tests
@@ -140,6 +141,13 @@ namespace AnimationEditor.Tests
                 opened = (XModule)editor.animation.actions["run"].frames["f1"].moudles[0];
                 Assert.Equal(100, opened.dest.x);
                 Assert.Equal(8, opened.src.x);
+                // An int left out at its default reads as that default.
+                XmlDocument xml = new XmlDocument();
+                xml.LoadXml("<Texture texturename=\"Image/rb.png\" height=\"8\" />");
+                XTexture2D texture = new XTexture2D();
+                texture.readXml(xml.DocumentElement);
+                Assert.Equal(0, texture.width);
+                Assert.Equal(8, texture.height);
                 Assert.Equal(new[] { "project.xml", Path.Combine("xml", "anim.xml") },
                     Directory.GetFiles(Path.Combine(folder.Path, "proj"), "*", SearchOption.AllDirectories)
                         .Select(f => f.Substring(Path.Combine(folder.Path, "proj").Length + 1)).OrderBy(f => f));

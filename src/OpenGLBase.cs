@@ -71,6 +71,7 @@ namespace AnimationEditor
         /// </summary>
         protected override void OnSizeChanged(EventArgs e)
         {
+            base.OnSizeChanged(e);
 
             OpenGL.glViewport(0, 0, this.Bounds.Width, this.Bounds.Height);
             OpenGL.glMatrixMode(OpenGL.GL_PROJECTION);
@@ -209,13 +210,13 @@ namespace AnimationEditor
 
         public int getImageWdith(string fileName) 
         {
-            Bitmap image = new Bitmap(fileName);
-            return image.Width;
+            using (Bitmap image = new Bitmap(fileName))
+                return image.Width;
         }
         public int getImageHeight(string fileName)
         {
-            Bitmap image = new Bitmap(fileName);
-            return image.Height;
+            using (Bitmap image = new Bitmap(fileName))
+                return image.Height;
         }
         public void glTranslatef( float x, float y, float z) { OpenGL.glTranslatef(x, y, z); }
         public void glPushMatrix() { OpenGL.glPushMatrix(); }
@@ -225,8 +226,8 @@ namespace AnimationEditor
 
         /// <summary>
         /// Returns the new GL texture id and writes out the image size through the ref parameters.
-        /// The pixels are locked as 32 bpp, so every row is 4-byte aligned, which matches the
-        /// unpack alignment of 4.
+        /// The pixels are locked as 32 bpp with alpha, so every row is 4-byte aligned, which matches
+        /// the unpack alignment of 4.
         /// </summary>
         public int LoadTexture(string fileName, ref int width, ref int height)
         {
@@ -242,7 +243,7 @@ namespace AnimationEditor
            width = bmp.Width;
            height = bmp.Height;
            Rectangle RectImage = new Rectangle(0,0,bmp.Width,bmp.Height);
-           BitmapData bmpData = bmp.LockBits(RectImage,ImageLockMode.ReadOnly,PixelFormat.Format32bppRgb);
+           BitmapData bmpData = bmp.LockBits(RectImage,ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
            OpenGL.glPixelStorei((uint)OpenGLDefs.GL_UNPACK_ALIGNMENT, 4);
 
            GL.glTexParameteri((uint)OpenGLDefs.GL_TEXTURE_2D, (uint)OpenGLDefs.GL_TEXTURE_MIN_FILTER, (uint)OpenGLDefs.GL_LINEAR);
@@ -253,13 +254,16 @@ namespace AnimationEditor
            GL.glTexParameteri((uint)OpenGLDefs.GL_TEXTURE_2D, (uint)OpenGLDefs.GL_TEXTURE_WRAP_T, (uint)OpenGLDefs.GL_CLAMP_TO_EDGE);
          
            
+           // Each pixel's alpha weighs it against what is already drawn behind it.
            OpenGL.glEnable((uint)OpenGLDefs.GL_BLEND);
+           OpenGL.glBlendFunc((uint)OpenGLDefs.GL_SRC_ALPHA, (uint)OpenGLDefs.GL_ONE_MINUS_SRC_ALPHA);
 
 
            GL.glTexImage2D((uint)OpenGLDefs.GL_TEXTURE_2D, 0, (int)OpenGLDefs.GL_RGBA, bmp.Width, bmp.Height, 0, (uint)OpenGLDefs.GL_BGRA, (uint)OpenGLDefs.GL_UNSIGNED_BYTE, bmpData.Scan0 );
            uint tmp2 = OpenGL.glGetError();
            // The unlock has to wait until glTexImage2D has copied from Scan0.
            bmp.UnlockBits(bmpData);
+           bmp.Dispose();
            return (int)tmp[0];
 
         }

@@ -101,6 +101,7 @@ namespace CsGL.OpenGL
         [DllImport(Lib)] public static extern void glPushMatrix();
         [DllImport(Lib)] public static extern void glPopMatrix();
         [DllImport(Lib)] public static extern void glPixelStorei(uint pname, int param);
+        [DllImport(Lib)] public static extern void glBlendFunc(uint sfactor, uint dfactor);
         [DllImport(Lib)] public static extern uint glGetError();
         [DllImport(Lib)] internal static extern void glFinish();
         [DllImport(Lib)] internal static extern void glOrtho(double left, double right, double bottom, double top, double zNear, double zFar);
@@ -147,6 +148,8 @@ namespace CsGL.OpenGL
         public const uint GL_TEXTURE_WRAP_T = 0x2803;
         public const uint GL_CLAMP_TO_EDGE = 0x812F;
         public const uint GL_BLEND = 0x0BE2;
+        public const uint GL_SRC_ALPHA = 0x0302;
+        public const uint GL_ONE_MINUS_SRC_ALPHA = 0x0303;
         public const uint GL_RGBA = 0x1908;
         public const uint GL_BGRA = 0x80E1;
         public const uint GL_UNSIGNED_BYTE = 0x1401;

@@ -51,6 +51,20 @@ namespace AnimationEditor.Tests
                 Assert.Equal(Color.Blue.ToArgb(), shot.GetPixel(3, view.Height - 4).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), shot.GetPixel(12, view.Height - 4).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), shot.GetPixel(3, view.Height - 12).ToArgb());
+
+                // The transparent right half of an image leaves the view behind it.
+                using (Bitmap image = new Bitmap(8, 8))
+                {
+                    using (Graphics g = Graphics.FromImage(image))
+                        g.FillRectangle(Brushes.Red, 0, 0, 4, 8);
+                    image.Save("Image/half.png");
+                }
+                XModule half = new XModule();
+                half.init("Image/half.png", 20, 0, 0, 0, 8, 8);
+                action.frames["f1"].add(half);
+                shot = Ui.Paint(view);
+                Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(21, view.Height - 4).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), shot.GetPixel(26, view.Height - 4).ToArgb());
             }
         }
 

@@ -87,11 +87,12 @@ namespace AnimationEditor
             if (opRoate)
             {
                 // The rotation guide (a cross at the joint and a 100-unit line at the current
-                // angle) is drawn in absolute coordinates, before this bone's matrix is pushed.
-                OpenglHelp.drawCross(getXInParentTopestView() + jonitX, jointY + getYInParentTopestView(), 120);
-                OpenglHelp.drawLine(getXInParentTopestView() + jonitX, jointY + getYInParentTopestView(),
-                    getXInParentTopestView() + jonitX + 100 * (float)Math.Cos(rotation / 180f * Math.PI),
-                    getYInParentTopestView() + jointY + 100 * (float)Math.Sin(rotation / 180f * Math.PI));
+                // angle) is drawn under the parent's matrix, before this bone's own is pushed, so
+                // it takes the bone's own offset only.
+                OpenglHelp.drawCross(x + jonitX, jointY + y, 120);
+                OpenglHelp.drawLine(x + jonitX, jointY + y,
+                    x + jonitX + 100 * (float)Math.Cos(rotation / 180f * Math.PI),
+                    y + jointY + 100 * (float)Math.Sin(rotation / 180f * Math.PI));
 
             }
 
@@ -221,7 +222,7 @@ namespace AnimationEditor
             {
                 // The y value is flipped with screen_height for the menu, because bone y counts up
                 // from the bottom while form coordinates count down from the top.
-                topView.topForm.show_cms_view(topView, e.X + (int)x, XGData.screen_height - (e.Y + (int)y));
+                topView.topForm.show_cms_view(topView, e.X + getXInParentTopestView(), XGData.screen_height - (e.Y + getYInParentTopestView()));
                 topView.topForm.smData.bone = this;
             }
             else

@@ -68,7 +68,7 @@ namespace AnimationEditor
 
 		}
 
-		private void contextMenuStrip3_Opening(object sender, System.ComponentModel.CancelEventArgs e)
+		private void cms_view_Opening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 
 		}
@@ -378,7 +378,7 @@ namespace AnimationEditor
             this.添加ModuleToolStripMenuItem});
 			this.cms_view.Name = "cms_view";
 			this.cms_view.Size = new System.Drawing.Size(140, 26);
-			this.cms_view.Opening += new System.ComponentModel.CancelEventHandler(this.contextMenuStrip3_Opening);
+			this.cms_view.Opening += new System.ComponentModel.CancelEventHandler(this.cms_view_Opening);
 			// 
 			// 添加ActionToolStripMenuItem
 			// 

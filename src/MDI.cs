@@ -462,7 +462,7 @@ namespace AnimationEditor
         private ContextMenuStrip cms_tv;
         private ToolStripMenuItem newToolStripMenuItem;
         private ToolStripButton toolStripButton1;
-        private ToolStripMenuItem newToolStripMenuItem1;
+        private ToolStripMenuItem 文件ToolStripMenuItem;
         private ToolStripMenuItem 新建ToolStripMenuItem;
         private ToolStripMenuItem 保存ToolStripMenuItem;
         private ToolStripMenuItem 打开ToolStripMenuItem;
@@ -497,7 +497,7 @@ namespace AnimationEditor
             this.toolStripButton1 = new ToolStripButton();
             this.tv_project = new TreeView();
             this.menuStrip1 = new MenuStrip();
-            this.newToolStripMenuItem1 = new ToolStripMenuItem();
+            this.文件ToolStripMenuItem = new ToolStripMenuItem();
             this.新建ToolStripMenuItem = new ToolStripMenuItem();
             this.保存ToolStripMenuItem = new ToolStripMenuItem();
             this.cms_tv = new ContextMenuStrip(this.components);
@@ -534,27 +534,27 @@ namespace AnimationEditor
             this.tv_project.Size = new Size(144, 455);
             this.tv_project.TabIndex = 2;
             this.tv_project.AfterSelect += new TreeViewEventHandler(this.tv_project_AfterSelect);
-            this.tv_project.MouseDown += new MouseEventHandler(this.treeView1_MouseDown);
+            this.tv_project.MouseDown += new MouseEventHandler(this.tv_project_MouseDown);
             // 
             // menuStrip1
             // 
             this.menuStrip1.Items.AddRange(new ToolStripItem[] {
-            this.newToolStripMenuItem1});
+            this.文件ToolStripMenuItem});
             this.menuStrip1.Location = new Point(0, 0);
             this.menuStrip1.Name = "menuStrip1";
             this.menuStrip1.Size = new Size(886, 24);
             this.menuStrip1.TabIndex = 3;
             this.menuStrip1.Text = "menuStrip1";
             // 
-            // newToolStripMenuItem1
+            // 文件ToolStripMenuItem
             // 
-            this.newToolStripMenuItem1.DropDownItems.AddRange(new ToolStripItem[] {
+            this.文件ToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
             this.新建ToolStripMenuItem,
             this.保存ToolStripMenuItem,
             this.打开ToolStripMenuItem});
-            this.newToolStripMenuItem1.Name = "newToolStripMenuItem1";
-            this.newToolStripMenuItem1.Size = new Size(43, 20);
-            this.newToolStripMenuItem1.Text = "文件";
+            this.文件ToolStripMenuItem.Name = "文件ToolStripMenuItem";
+            this.文件ToolStripMenuItem.Size = new Size(43, 20);
+            this.文件ToolStripMenuItem.Text = "文件";
             // 
             // 新建ToolStripMenuItem
             // 
@@ -679,7 +679,7 @@ namespace AnimationEditor
            
 
         }
-        private void treeView1_MouseDown(object sender, MouseEventArgs e)
+        private void tv_project_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {

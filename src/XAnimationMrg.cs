@@ -16,12 +16,12 @@ namespace AnimationEditor
         public Dictionary<string, XAnimation> animations = new Dictionary<string, XAnimation>();
         XAnimationMrg() { }
         public static XAnimationMrg instance = null;
-        public bool add(string name, XAnimation act)
+        public bool add(string name, XAnimation animation)
         {
             // Duplicate names are rejected rather than overwritten, so the first animation
             // registered under a name stays.
             if (animations.ContainsKey(name)) return false;
-            animations.Add(name, act);
+            animations.Add(name, animation);
             return true;
         }
 
@@ -80,11 +80,11 @@ namespace AnimationEditor
                 string file = Path.Combine(xmlpath, filedir);
                 xml.Load(file);
                 XmlElement xmlele=xml.SelectSingleNode(XGData.Tag_Animation) as XmlElement;
-                XAnimation act = new XAnimation();
-                act.readXml(xmlele);
+                XAnimation animation = new XAnimation();
+                animation.readXml(xmlele);
                 // Keyed by the name stored in the file, not the list entry; a repeated name throws
                 // here.
-                animations.Add(act.name, act);
+                animations.Add(animation.name, animation);
 			}
         }
 

@@ -440,7 +440,7 @@ namespace AnimationEditor
         {
             this.DialogResult = DialogResult.OK;
             
-            strText = textBox1.Text.ToString();
+            strText = textBox1.Text;
             this.Close();
             this.Dispose();
         }
@@ -863,10 +863,10 @@ namespace AnimationEditor
         }
         public static void writeRect(XmlTextWriter tw, Rectangle rect)
         {
-            writeInt(tw, "x", (int)rect.X, 0);
-            writeInt(tw, "y", (int)rect.Y, 0);
-            writeInt(tw, "w", (int)rect.Width, 0);
-            writeInt(tw, "h", (int)rect.Height, 0);
+            writeInt(tw, "x", rect.X, 0);
+            writeInt(tw, "y", rect.Y, 0);
+            writeInt(tw, "w", rect.Width, 0);
+            writeInt(tw, "h", rect.Height, 0);
         }
 
         public static void writeString(XmlTextWriter tw, string name, string value, string defaultValue = "")
@@ -874,7 +874,7 @@ namespace AnimationEditor
             // A null value is skipped just like the default, so the attribute is absent in both
             // cases.
             if (value != defaultValue && value != null)
-                tw.WriteAttributeString(name, value.ToString());
+                tw.WriteAttributeString(name, value);
         }
 
 

@@ -126,7 +126,7 @@ namespace AnimationEditor
             OpenGL.glViewport(0, 0, Width, Height);
             OpenGL.glMatrixMode(OpenGL.GL_PROJECTION);
             OpenGL.glLoadIdentity();
-            GLU.gluPerspective(45, (float)(Width) / (float)(Height), 0.1f, 100);
+            GLU.gluPerspective(45, (float)Width / Height, 0.1f, 100);
             OpenGL.glMatrixMode(OpenGL.GL_MODELVIEW);
             OpenGL.glLoadIdentity();
         }
@@ -232,35 +232,35 @@ namespace AnimationEditor
         public int LoadTexture(string fileName, ref int width, ref int height)
         {
            uint[] tmp = new uint[1];
-           OpenGL.glEnable((uint)OpenGLDefs.GL_TEXTURE_2D);
+           OpenGL.glEnable(OpenGLDefs.GL_TEXTURE_2D);
 
            // Asks for one texture name; tmp holds it.
            GL.glGenTextures(tmp.Length, tmp);
            
-           OpenGL.glBindTexture((uint)OpenGLDefs.GL_TEXTURE_2D, tmp[0]);
+           OpenGL.glBindTexture(OpenGLDefs.GL_TEXTURE_2D, tmp[0]);
            
            Bitmap bmp = new Bitmap(fileName);
            width = bmp.Width;
            height = bmp.Height;
            Rectangle RectImage = new Rectangle(0,0,bmp.Width,bmp.Height);
            BitmapData bmpData = bmp.LockBits(RectImage,ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
-           OpenGL.glPixelStorei((uint)OpenGLDefs.GL_UNPACK_ALIGNMENT, 4);
+           OpenGL.glPixelStorei(OpenGLDefs.GL_UNPACK_ALIGNMENT, 4);
 
-           GL.glTexParameteri((uint)OpenGLDefs.GL_TEXTURE_2D, (uint)OpenGLDefs.GL_TEXTURE_MIN_FILTER, (uint)OpenGLDefs.GL_LINEAR);
-           GL.glTexParameteri((uint)OpenGLDefs.GL_TEXTURE_2D, (uint)OpenGLDefs.GL_TEXTURE_MAG_FILTER, (uint)OpenGLDefs.GL_LINEAR);
+           GL.glTexParameteri(OpenGLDefs.GL_TEXTURE_2D, OpenGLDefs.GL_TEXTURE_MIN_FILTER, OpenGLDefs.GL_LINEAR);
+           GL.glTexParameteri(OpenGLDefs.GL_TEXTURE_2D, OpenGLDefs.GL_TEXTURE_MAG_FILTER, OpenGLDefs.GL_LINEAR);
            // Clamp to edge stops sampling at the image border from bleeding in from the opposite
            // side.
-           GL.glTexParameteri((uint)OpenGLDefs.GL_TEXTURE_2D, (uint)OpenGLDefs.GL_TEXTURE_WRAP_S, (uint)OpenGLDefs.GL_CLAMP_TO_EDGE);
-           GL.glTexParameteri((uint)OpenGLDefs.GL_TEXTURE_2D, (uint)OpenGLDefs.GL_TEXTURE_WRAP_T, (uint)OpenGLDefs.GL_CLAMP_TO_EDGE);
+           GL.glTexParameteri(OpenGLDefs.GL_TEXTURE_2D, OpenGLDefs.GL_TEXTURE_WRAP_S, OpenGLDefs.GL_CLAMP_TO_EDGE);
+           GL.glTexParameteri(OpenGLDefs.GL_TEXTURE_2D, OpenGLDefs.GL_TEXTURE_WRAP_T, OpenGLDefs.GL_CLAMP_TO_EDGE);
          
            
            // Each pixel's alpha weighs it against what is already drawn behind it.
-           OpenGL.glEnable((uint)OpenGLDefs.GL_BLEND);
-           OpenGL.glBlendFunc((uint)OpenGLDefs.GL_SRC_ALPHA, (uint)OpenGLDefs.GL_ONE_MINUS_SRC_ALPHA);
+           OpenGL.glEnable(OpenGLDefs.GL_BLEND);
+           OpenGL.glBlendFunc(OpenGLDefs.GL_SRC_ALPHA, OpenGLDefs.GL_ONE_MINUS_SRC_ALPHA);
 
 
-           GL.glTexImage2D((uint)OpenGLDefs.GL_TEXTURE_2D, 0, (int)OpenGLDefs.GL_RGBA, bmp.Width, bmp.Height, 0, (uint)OpenGLDefs.GL_BGRA, (uint)OpenGLDefs.GL_UNSIGNED_BYTE, bmpData.Scan0 );
-           uint tmp2 = OpenGL.glGetError();
+           GL.glTexImage2D(OpenGLDefs.GL_TEXTURE_2D, 0, (int)OpenGLDefs.GL_RGBA, bmp.Width, bmp.Height, 0, OpenGLDefs.GL_BGRA, OpenGLDefs.GL_UNSIGNED_BYTE, bmpData.Scan0 );
+           OpenGL.glGetError();
            // The unlock has to wait until glTexImage2D has copied from Scan0.
            bmp.UnlockBits(bmpData);
            bmp.Dispose();

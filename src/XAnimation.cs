@@ -391,7 +391,7 @@ namespace AnimationEditor
 			XmlHelp.writeString(tw, "name", this.name, "");
 			foreach (KeyValuePair<string, XFrame> kv in this.frames)
 			{
-				(kv.Value as XFrame).writeXml(tw);
+				kv.Value.writeXml(tw);
 			}
 
 
@@ -462,7 +462,7 @@ namespace AnimationEditor
 			XmlHelp.writeString(tw, "name", this.name, "");
 			foreach (KeyValuePair<string, XAction> kv in this.actions)
 			{
-				(kv.Value as XAction).writeXml(tw);
+				kv.Value.writeXml(tw);
 			}
 
 

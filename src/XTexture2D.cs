@@ -28,10 +28,10 @@ namespace AnimationEditor
         /// </summary>
         public void draw(float destX, float destY, float srcX, float srcY, float w, float h, float s_width, float s_height)
         {
-            OpenGL.glEnable((uint)OpenGLDefs.GL_TEXTURE_2D);
-            OpenGL.glBindTexture((uint)OpenGLDefs.GL_TEXTURE_2D, (uint)texture);
+            OpenGL.glEnable(OpenGLDefs.GL_TEXTURE_2D);
+            OpenGL.glBindTexture(OpenGLDefs.GL_TEXTURE_2D, (uint)texture);
             OpenGL.glColor3f(1, 1, 1);
-            OpenGL.glBegin((uint)OpenGLDefs.GL_QUADS);
+            OpenGL.glBegin(OpenGLDefs.GL_QUADS);
 
             // Texture v runs opposite to destination y here, so the image's top row lands at destY
             // + h and the picture is not drawn upside down.
@@ -48,7 +48,7 @@ namespace AnimationEditor
             OpenGL.glVertex3f(destX / s_width, (destY + h) / s_height, 0);
 
             OpenGL.glEnd();
-            OpenGL.glDisable((uint)OpenGLDefs.GL_TEXTURE_2D); 
+            OpenGL.glDisable(OpenGLDefs.GL_TEXTURE_2D); 
         }
 
 

@@ -659,8 +659,7 @@ namespace AnimationEditor
                 XAnimation animation = new XAnimation();
                 animation.name = si.strText;
                 // A duplicate name is rejected before the editor or the project is touched.
-                bool b = XAnimationMrg.getInstance().add(animation.name, animation);
-                if (b == false)
+                if (XAnimationMrg.getInstance().add(animation.name, animation) == false)
                 {
                     MessageBox.Show("name exist");
                     return;

@@ -36,8 +36,7 @@ namespace AnimationEditor
         {
             // Files go to workDir/projectName/xml, where readAnimationFromXml reads them.
             string path = Path.Combine(MDI.workDir, MDI.projectName + "\\xml");
-            bool exists = System.IO.Directory.Exists(path);
-            if (!exists)
+            if (!System.IO.Directory.Exists(path))
             {
                 System.IO.Directory.CreateDirectory(path);
             }

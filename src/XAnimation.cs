@@ -216,14 +216,14 @@ namespace AnimationEditor
 			{
 				// Right half-plane: atan(y/x) gives -90..90 degrees. For example x=10, y=10 gives
 				// 45.
-				rotation = 180 * (float)Math.Atan(y / x) / 3.1415927f;
+				rotation = 180 * (float)Math.Atan(y / x) / (float)Math.PI;
 			}
 			else if (x < 0)
 			{
 				// Left half-plane: the angle is mirrored across the vertical axis, so x=-10, y=10
 				// gives 180-45=135. When x is exactly 0 the rotation is left unchanged, which
 				// avoids dividing by zero.
-				rotation = 180 * (float)Math.Atan(y / -x) / 3.1415927f;
+				rotation = 180 * (float)Math.Atan(y / -x) / (float)Math.PI;
 				rotation = 180 - rotation;
 			}
 		}

@@ -54,9 +54,9 @@ namespace AnimationEditor
 					bResult = true;
 				}
 			}
-			// Right-clicking empty space opens the add-module menu. Y is flipped by screen height
-			// so the stored point matches GL's bottom-up axis, for example a click at y=100 on a
-			// 462-high view stores 362.
+			// Right-clicking empty space opens the add-module menu. e.Y arrives counted up from the
+			// bottom, so flipping it by screen height gives back the view's top-down y, where the
+			// menu opens and which is stored.
 			if (!bResult && e.Button == MouseButtons.Right)
 			{
 				(this.ogb.top_form as AnimationEditor).show_cms_view(ogb, e.X,XGData.screen_height - e.Y);
@@ -257,8 +257,8 @@ namespace AnimationEditor
 
 		void transform() // 旋转常用
 		{
-			// The joint translations are divided by screen size, as the texture draw call appears
-			// to use normalized coordinates. This pair of translations around glRotatef makes the
+			// The joint translations are divided by screen size, as the texture draw call uses the
+			// view's 0..1 coordinates. This pair of translations around glRotatef makes the
 			// rotation pivot on dest plus joint. For example, dest (100,50) and joint (20,10) on a
 			// 600x400 view pivots at (0.2, 0.15).
 			OpenGL.glTranslatef((dest.x + jonitX) / XGData.screen_widht, (dest.y + jonitY) / XGData.screen_height,0);//平移
